@@ -35,6 +35,14 @@ namespace Scrpts.Game_Level
         /// start and stop calls must come in pairs or the balance drifts.
         /// </summary>
         public static Action<Vector2Int> OnStopHitObject;
+        /// <summary>
+        /// Raised on every star hit; it refreshes the level buttons.
+        /// </summary>
+        public static Action UpdateHit;
+        /// <summary>
+        /// The beam colour that scores on stars: the level's laser colour.
+        /// </summary>
+        public static Color ColorState;
 
         /// <summary>
         /// Selects which container's rows a call reads or writes.
@@ -80,6 +88,8 @@ namespace Scrpts.Game_Level
 
             OnStartHitObject += OnStartHitObjectHandler;
             OnStopHitObject += OnStopHitObjectHandler;
+            UpdateHit += LevelButtonRenderer.OnSelectButton_Invoke;
+            ColorState = Prefabs.LaserPrefabs[0].LaserColor;
 
             GetPointsBalance += OnGetPointsBalance;
             ChangePointsBalance += OnChangePointsBalance;
@@ -128,6 +138,7 @@ namespace Scrpts.Game_Level
             ChangePointsBalance -= OnChangePointsBalance;
             GetPointsBalance -= OnGetPointsBalance;
 
+            UpdateHit -= LevelButtonRenderer.OnSelectButton_Invoke;
             OnStopHitObject -= OnStopHitObjectHandler;
             OnStartHitObject -= OnStartHitObjectHandler;
 
@@ -311,9 +322,8 @@ namespace Scrpts.Game_Level
 
             yield return new WaitForEndOfFrame();
 
-            // Set to true for every loaded piece. The saved Editable flag passed in is not applied
-            // here.
-            objectUIExtension.EditableObject = true;
+            // The saved Editable flag is applied, so a level's fixed pieces stay fixed.
+            objectUIExtension.EditableObject = editableObject;
 
             yield return new WaitForEndOfFrame();
 

@@ -15,7 +15,7 @@ namespace Scrpts.UI
     /// </summary>
     public class StarSystem : MonoBehaviour
     {
-        public static event Action<Vector2Int, Vector3, Vector3, Color, int , List<double>, int, bool, bool, bool, bool> SaveData;
+        public static event Action<Vector2Int, Vector3, Vector3, StarType, int , List<double>, int, bool, bool, bool, bool> SaveData;
         public static event Action<Vector2Int, bool, bool, bool> RemoveData;
         public static event Action<ObjectUIExtension> OnPickUpStar;
         public static event Action OnDropDownStar;
@@ -37,6 +37,8 @@ namespace Scrpts.UI
         public List<double> LastRotations;
         
         public int PointsPriceValue;
+
+        public StarType StarType;
 
         [SerializeField]
         private Vector2Int LastPosition;
@@ -103,14 +105,11 @@ namespace Scrpts.UI
             var vecPos = new Vector2Int(gridSector.GetSiblingIndex(), gridSector.parent.GetSiblingIndex());
             var position = parent.position;
             var rotation = parent.rotation.eulerAngles;
-            // Colour is read from the first child of the first child, which must carry a
-            // SpriteRenderer.
-            var color    = transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().color;
-
+            var starType = StarType;
             
             var editableObject = parent.GetComponent<ObjectUIExtension>().EditableObject;
             
-            SaveData?.Invoke(vecPos, position, rotation, color,PointsReward, LastRotations, PointsPriceValue, editableObject, IsOnGrid, IsOnInventory, IsOnShop);
+            SaveData?.Invoke(vecPos, position, rotation, starType,PointsReward, LastRotations, PointsPriceValue, editableObject, IsOnGrid, IsOnInventory, IsOnShop);
 
             LastPosition = vecPos;
         }

@@ -1,0 +1,7 @@
+namespace Scrpts.UI
+{
+    public enum MirrorType
+    {
+        Default
+    }
+}
