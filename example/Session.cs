@@ -48,8 +48,12 @@ namespace Example
 
         public void Frames(int count)
         {
-            for (int i = 0; i < count && !Engine.HasQuit; i++)
+            for (int i = 0; i < count; i++)
+            {
                 Engine.RunFrame();
+                if (Engine.HasQuit)
+                    return;
+            }
         }
 
         /// <summary>
@@ -166,12 +170,14 @@ namespace Example
                 text.AppendLine($"{pair.Key}: {string.Join(" ", pair.Value.text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))}");
             if (Scenes.Panel != null)
                 text.AppendLine($"panel: {(Scenes.Panel.activeSelf ? "open" : "closed")}");
+            foreach (Transform root in Scenes.PageRoots)
+                for (int i = 0; i < root.childCount; i++)
+                    if (root.GetChild(i).gameObject.activeSelf)
+                        text.AppendLine($"page: {root.GetChild(i).name}");
 
             foreach (var pair in Scenes.Containers)
-                for (int y = 0; y < pair.Value.GridContainer.childCount; y++)
-                    for (int x = 0; x < pair.Value.GridContainer.GetChild(y).childCount; x++)
-                        if (PieceAt(pair.Value, x, y) is ObjectUIExtension piece)
-                            text.AppendLine($"{pair.Key} {x} {y}: {Describe(piece)}");
+                foreach (ObjectUIExtension piece in Pieces(pair.Value))
+                    text.AppendLine($"{pair.Key} {piece.transform.parent.GetSiblingIndex()} {piece.transform.parent.parent.GetSiblingIndex()}: {Describe(piece)}");
 
             foreach (LineRenderer line in Scenes.Containers.Values.SelectMany(Pieces).Select(p => p.transform.GetChild(0).GetComponent<LineRenderer>()).Where(l => l != null && l.positionCount > 0))
                 text.AppendLine("beam: " + string.Join(" -> ", Enumerable.Range(0, line.positionCount).Select(i => ((Vector2)line.GetPosition(i)).ToString())));

@@ -248,10 +248,21 @@ namespace UnityEngine
                 if (coroutine.owner.destroyed || coroutine.generation != coroutine.owner.generation)
                     continue;
 
-                if (coroutine.routine.Current is WaitUntil wait && !wait.predicate())
-                    nextFrame.Add(coroutine);
-                else
-                    Step(coroutine);
+                try
+                {
+                    if (coroutine.routine.Current is WaitUntil wait && !wait.predicate())
+                    {
+                        nextFrame.Add(coroutine);
+                        continue;
+                    }
+                }
+                catch (Exception exception)
+                {
+                    Debug.LogException(exception);
+                    continue;
+                }
+
+                Step(coroutine);
             }
         }
     }

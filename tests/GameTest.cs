@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Example;
+using Scrpts.Game_Level;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +30,22 @@ namespace Tests
             foreach (string command in commands)
                 output = Game.Execute(command);
             return output;
+        }
+
+        /// <summary>
+        /// The saved record of a cell of the level on screen.
+        /// </summary>
+        protected static CellData Cell(string container, int x, int y)
+        {
+            GameLevelData level = Scenes.Level.GameLevelDatas[Scenes.Level.GameLevelIndex];
+            RowData[] rows = container == "grid" ? level.gridData.Rows : container == "backpack" ? level.inventoryData.Rows : level.shopData.Rows;
+            return rows[y].Cells[x];
+        }
+
+        protected void Restart()
+        {
+            Run("quit");
+            Game.Start();
         }
 
         public void Dispose()
