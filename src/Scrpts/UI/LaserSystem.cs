@@ -310,8 +310,10 @@ namespace Scrpts.UI
 
         private void RemoveAllMirrors()
         {
+            // A piece deleted since the last trace is gone and has no hit to release.
             for (var i = 0; i < mirrors.Count; i++)
-                mirrors[i].OnStopHit();
+                if (mirrors[i] != null)
+                    mirrors[i].OnStopHit();
 
             mirrors.Clear();
         }
@@ -320,6 +322,9 @@ namespace Scrpts.UI
         {
             for (var i = 0; i < stars.Count; i++)
             {
+                if (stars[i] == null)
+                    continue;
+
                 // Stars are released with the current material colour, the same colour they were
                 // hit with in OnHitStar.
                 var color = lineRenderer.material.color;
