@@ -52,11 +52,13 @@ namespace Tests
         [Fact]
         public void StarScoresOnlyForABeamInTheLevelColour()
         {
-            Assert.Contains("points: points: 10 ", Run("drag backpack 0 0 grid 3 2", "show"));
+            string show = Run("drag backpack 0 0 grid 3 2", "show");
+            Assert.Contains("points: points: 10 ", show);
+            Assert.Contains("levels: 1 white, 2 yellow, 3 red", show);
             Assert.Contains("points: points: 0 ", Run("arrows 0 1", "show"));
 
             Session.PieceAt(Scenes.Containers["grid"], 0, 2).transform.GetChild(0).GetComponent<LineRenderer>().material.color = Color.green;
-            string show = Run("arrows 0 -1", "show");
+            show = Run("arrows 0 -1", "show");
             Assert.Contains("grid 3 2: star", show);
             Assert.Contains("points: points: 0 ", show);
         }

@@ -108,7 +108,7 @@ namespace Tests
         [Fact]
         public void PointsTextFollowsTheRequirements()
         {
-            Assert.Contains("points: points: 0 required for: Gold 20 Silver 20 Bronze 10", Run("click gold-", "show"));
+            Assert.Contains("points: points: 0 required for: Gold 40 Silver 20 Bronze 10", Run("click gold+", "show"));
         }
 
         [Fact]
