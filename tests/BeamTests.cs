@@ -62,5 +62,14 @@ namespace Tests
             Assert.Contains("grid 3 2: star", show);
             Assert.Contains("points: points: 0 ", show);
         }
+
+        [Fact]
+        public void DeletingALitStarKeepsTheBeam()
+        {
+            string show = Run("drag backpack 0 0 grid 3 2", "click delete", "show");
+
+            Assert.DoesNotContain("grid 3 2", show);
+            Assert.Contains("beam: (1000, 928) -> (2000, 928)\n", show);
+        }
     }
 }
