@@ -71,9 +71,10 @@ namespace Example
                 Frames(SettleFrames);
                 return output;
             }
-            catch (Exception exception) when (exception is FormatException or IndexOutOfRangeException or ArgumentException or KeyNotFoundException)
+            catch (Exception exception)
             {
-                return "? " + exception.Message + " (type help)";
+                // A mistyped command, or an error that a button's handler raised, as the engine would log it.
+                return "? " + exception.Message;
             }
         }
 
@@ -83,7 +84,7 @@ namespace Example
             {
                 case "help":
                     return Help + "\nbuttons: " + string.Join(", ", Scenes.Buttons.Keys) + (Scenes.LevelButtons != null ? ", level N" : "");
-                case "click" when args[0] == "level":
+                case "click" when args[0] == "level" && Scenes.LevelButtons != null:
                     LevelButton(args[1]).ShowIndex();
                     return "";
                 case "click":
