@@ -31,10 +31,11 @@ namespace Tests
         [Fact]
         public void PiecesSurviveSwitchingLevelsAndARestart()
         {
-            Run("click editor", "drag palette 1 0 grid 4 2");
+            Run("click editor", "drag palette 1 0 grid 4 2", "drag palette 2 0 shop 1 0", "select shop 1 0", "click price+");
 
             Assert.DoesNotContain("grid 4 2", Run("click level 2", "show"));
             Assert.Contains("grid 4 2: mirror", Run("click level 1", "show"));
+            Assert.Equal(10, Cell("shop", 1, 0).StarObject.PointsPriceValue);
 
             Restart();
             Assert.Contains("grid 4 2: mirror", Run("click editor", "show"));

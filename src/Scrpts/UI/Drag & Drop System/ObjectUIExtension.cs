@@ -63,6 +63,10 @@ namespace Scrpts.UI.Drag___Drop_System
             if (transform.parent.GetComponent<PanelUIExtension>() != null)
                 startCell = transform.parent;
 
+            // A piece that its level has just placed has no row type yet; the level hands it its
+            // saved values and reports it itself.
+            bool placedByLevel = ActuallyRowType == Type.None && type != Type.None;
+
             PanelUIExtension target = IsFixed ? null : PanelUIExtension.Panels
                 .Where(panel => panel.type != Type.EditorSpawner && IsFree(panel)
                     && Mathf.Abs(panel.transform.position.x - transform.position.x) <= GameGridControler.CellSize / 2
@@ -83,7 +87,7 @@ namespace Scrpts.UI.Drag___Drop_System
             transform.SetParent(startCell);
             transform.position = startCell.position;
 
-            if (!IsFixed)
+            if (!IsFixed && !placedByLevel)
                 StartCoroutine(DropDown());
         }
 
