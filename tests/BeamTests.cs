@@ -69,6 +69,7 @@ namespace Tests
             string show = Run("drag backpack 0 0 grid 3 2", "click delete", "show");
 
             Assert.DoesNotContain("grid 3 2", show);
+            Assert.Contains("points: points: 0 ", show);
             Assert.Contains("beam: (1000, 928) -> (2000, 928)\n", show);
         }
     }

@@ -100,10 +100,19 @@ namespace Tests
             Assert.Contains("levels: 1 white, 2 yellow, 3 red", show);
             Assert.Contains("unlocked [0, 1], completed [0]", show);
 
-            show = Run("arrows 0 1", "show");
+            show = Run("drag grid 4 2 backpack 0 0", "show");
             Assert.Contains("points: points: 0 ", show);
             Assert.Contains("levels: 1 white, 2 red, 3 red", show);
             Assert.Contains("unlocked [0], completed []", show);
+        }
+
+        [Fact]
+        public void LevelLoadedAgainScoresItsLitPiecesOnce()
+        {
+            Run("drag backpack 0 0 grid 4 2");
+            Restart();
+
+            Assert.Contains("points: points: 10 ", Run("click continue", "show"));
         }
 
         [Fact]

@@ -172,6 +172,8 @@ namespace Scrpts.Game_Level
 
             GameLevelIndex = index;
             GameLevelDatas[GameLevelIndex] = GameLevelHandler.ReadData(GameLevelIndex);
+            // The balance starts from 0: the level's lit pieces score again as they are placed.
+            ChangePointsBalance(-GetPointsBalance());
             
             // LastLevel is only remembered while the scene at build index 1 is active. Switches
             // made in other scenes do not change it.

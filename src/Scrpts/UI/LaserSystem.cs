@@ -78,6 +78,10 @@ namespace Scrpts.UI
             MirrorSystem.OnDropDownMirror += UpdateLaser;
             StarSystem.OnDropDownStar += UpdateLaser;
             OnDropDownLaser += UpdateLaser;
+            // A mirror or star picked up from the grid is released while it still stands in its
+            // cell, so its stop-hit reads the reward that its start-hit added.
+            MirrorSystem.OnPickUpMirror += ClearLaserOnPickUp;
+            StarSystem.OnPickUpStar += ClearLaserOnPickUp;
 
             OnPickUp += PickUpHandler;
             // The beam is cleared on pick-up, so mirrors and stars it lit get their stop-hit calls
@@ -100,6 +104,8 @@ namespace Scrpts.UI
             OnPickUp -= ClearLaser;
             OnPickUp -= PickUpHandler;
 
+            StarSystem.OnPickUpStar -= ClearLaserOnPickUp;
+            MirrorSystem.OnPickUpMirror -= ClearLaserOnPickUp;
             OnDropDownLaser -= UpdateLaser;
             StarSystem.OnDropDownStar -= UpdateLaser;
             MirrorSystem.OnDropDownMirror -= UpdateLaser;
@@ -352,6 +358,12 @@ namespace Scrpts.UI
             RemoveAllPoints();
             RemoveAllMirrors();
             RemoveAllStars();
+        }
+
+        private void ClearLaserOnPickUp(ObjectUIExtension piece)
+        {
+            if (piece.ActuallyRowType == Type.GameGrid)
+                ClearLaser();
         }
 
         private void DropDownHandler()

@@ -37,10 +37,11 @@ namespace Scrpts.UI.Drag___Drop_System
                 type = Type.None;
             }
 
-            // While dragged the piece stands under the root, out of every cell.
+            // The renderer hears of the pick-up while the piece still stands in its cell; then,
+            // while dragged, the piece stands under the root, out of every cell.
+            Renderer.OnPickUp();
             startCell = transform.parent;
             transform.SetParent(transform.root);
-            Renderer.OnPickUp();
         }
 
         public void OnDrag(PointerEventData eventData)
