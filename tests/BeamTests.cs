@@ -1,4 +1,5 @@
 using Example;
+using Scrpts.Game_Level;
 using Scrpts.UI;
 using UnityEngine;
 using Xunit;
@@ -6,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The grid's cell (x, y) stands at (1000 + 36x, 1000 - 36y); beams run 1000 units a segment.
+    /// The grid's cell (x, y) stands at (1000 + 36x, 1000 - 36y); a beam runs 1000 units in all, its reflections included.
     /// </summary>
     public class BeamTests : GameTest
     {
@@ -21,7 +22,7 @@ namespace Tests
             Assert.Contains("beam: (1000, 928) -> (2000, 928)\n", Run("show"));
 
             Run("drag palette 1 0 grid 4 2", "select grid 4 2", "click mode-", "wheel 1");
-            Assert.Contains("beam: (1000, 928) -> (1144, 928) -> (1144, -72)\n", Run("show"));
+            Assert.Contains("beam: (1000, 928) -> (1144, 928) -> (1144, 72)\n", Run("show"));
 
             Assert.Contains("beam: (1000, 928) -> (2000, 928)\n", Run("click delete", "show"));
         }
@@ -61,6 +62,18 @@ namespace Tests
             show = Run("arrows 0 -1", "show");
             Assert.Contains("grid 3 2: star", show);
             Assert.Contains("points: points: 0 ", show);
+        }
+
+        [Fact]
+        public void StarHiddenAndShownAgainStillSavesItsMoves()
+        {
+            GameObject system = Session.PieceAt(Scenes.Containers["backpack"], 0, 0).transform.GetChild(0).gameObject;
+            system.SetActive(false);
+            system.SetActive(true);
+            Run("drag backpack 0 0 grid 3 3");
+
+            Assert.Equal(ObjectType.Star, Cell("grid", 3, 3).ObjectType);
+            Assert.Equal(ObjectType.None, Cell("backpack", 0, 0).ObjectType);
         }
 
         [Fact]

@@ -216,6 +216,11 @@ namespace Scrpts
 
         private void RotateObject(int value)
         {
+            if (lastObjectSelected == null)
+            {
+                return;
+            }
+
             switch (degreesType)
             {
                 case 0:
@@ -528,7 +533,12 @@ namespace Scrpts
             // Price and reward change in steps of 10 per click, e.g. -1 gives -10.
             int value = 10 * direction;
 
-            // Needs a selected piece placed in a cell; nothing here checks for null.
+            // Needs a selected piece placed in a cell.
+            if (lastObjectSelected == null)
+            {
+                return;
+            }
+
             Transform cell = lastObjectSelected.transform.parent;
             Vector2Int Position = new Vector2Int(cell.GetSiblingIndex(), cell.parent.GetSiblingIndex());
 
@@ -565,6 +575,11 @@ namespace Scrpts
         public void ChangePointsReward(int direction)
         {
             int value = 10 * direction;
+
+            if (lastObjectSelected == null)
+            {
+                return;
+            }
 
             Transform cell = lastObjectSelected.transform.parent;
             Vector2Int Position = new Vector2Int(cell.GetSiblingIndex(), cell.parent.GetSiblingIndex());

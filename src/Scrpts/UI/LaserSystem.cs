@@ -179,9 +179,8 @@ namespace Scrpts.UI
             var ray = new Ray(_startPos, direction);
             var collideWithMirror = false;
 
-            // The default end uses the field laserDistance, not the remaining distance passed in,
-            // so a reflected segment with no hit still runs the full length.
-            var endLaserPos = ray.GetPoint(laserDistance);
+            // With no hit the segment ends at the distance passed in, what is left of the budget.
+            var endLaserPos = ray.GetPoint(_laserDistance);
 
             // Only the first 100 hits along the ray are seen.
             var raycastHit2D = new RaycastHit2D[100];
@@ -450,13 +449,13 @@ namespace Scrpts.UI
 
         /// <summary>
         /// Intersects two infinite lines given by two points each; returns null when both are
-        /// vertical at the same x or the slopes are equal.
+        /// vertical or the slopes are equal.
         /// </summary>
         private static Vector2[] FindIntersectionPoints(Vector2 point1Eq1, Vector2 point2Eq1,
                                                         Vector2 point1Eq2, Vector2 point2Eq2)
         {
             // Check for vertical line
-            if (point1Eq1.x == point2Eq1.x && point1Eq2.x == point2Eq2.x && point1Eq1.x == point1Eq2.x)
+            if (point1Eq1.x == point2Eq1.x && point1Eq2.x == point2Eq2.x)
             {
                 Console.WriteLine("The lines are vertical and have no unique intersection point.");
                 return null;

@@ -38,12 +38,12 @@ namespace Scrpts.UI
             buttonLevelTitleText.color   = lockedTextColor;
             OnSelectButton               += UpdateButton;
             SelectButton                 += Select;
-            // Not removed in OnDestroy, unlike the other two subscriptions.
             LevelButtonSystem.OnInitRenderer += RegisterSystem;
         }
 
         private void OnDestroy()
         {
+            LevelButtonSystem.OnInitRenderer -= RegisterSystem;
             SelectButton                 -= Select;
             OnSelectButton               -= UpdateButton;
         }

@@ -55,9 +55,10 @@ namespace Scrpts.UI
         }
 
         /// <summary>
-        /// Hit handlers and DropDownHandler are not removed here.
+        /// Removed at destroy, as Awake adds them once; hit handlers and DropDownHandler are not
+        /// removed here.
         /// </summary>
-        private void OnDisable()
+        private void OnDestroy()
         {
             OnDropDown    -= SaveStarData;
             OnPickUp      -= RemoveStarData;
