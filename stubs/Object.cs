@@ -178,10 +178,6 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
     }
 
-    public class RectTransform : Transform
-    {
-    }
-
     public class Behaviour : Component
     {
     }

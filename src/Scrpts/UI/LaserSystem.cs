@@ -123,9 +123,9 @@ namespace Scrpts.UI
         {
             // Recomputed every frame from the parent's row type; at most one of the three flags is
             // true, and all are false when the parent has no ObjectUIExtension.
-            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName) && tXName.ActuallyRowType == Type.GameGrid;
-            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName2) && tXName2.ActuallyRowType == Type.Backpack;
-            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName3) && tXName3.ActuallyRowType == Type.Shop;
+            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var gridPiece) && gridPiece.ActuallyRowType == Type.GameGrid;
+            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var inventoryPiece) && inventoryPiece.ActuallyRowType == Type.Backpack;
+            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var shopPiece) && shopPiece.ActuallyRowType == Type.Shop;
         }
 
         private void InitializeProperties()
@@ -219,7 +219,7 @@ namespace Scrpts.UI
 
                 // Skips the mirror the beam just reflected from, so the reflected ray leaving its
                 // surface does not hit it again at once.
-                if (mirrors.Count <= 0 || mirrors[mirrors.Count - 1] != mirror || mirrors.Count <= 0)
+                if (mirrors.Count <= 0 || mirrors[mirrors.Count - 1] != mirror)
                 {
                     reflectHitTemp = raycastHit2D[i];
                     endLaserPos = reflectHitTemp.point;
@@ -247,9 +247,9 @@ namespace Scrpts.UI
                 var lastLaserPoint = savedPoints[savedPoints.Count - 1];
                 var previousPoint  = savedPoints[savedPoints.Count - 2];
                 var distance       = Vector2.Distance(previousPoint, lastLaserPoint);
-                var remainLaseDist = _laserDistance - distance;
+                var remainingLaserDistance = _laserDistance - distance;
                 
-                StartCoroutine(UpdateLaserReflection(remainLaseDist, reflectHitTemp));
+                StartCoroutine(UpdateLaserReflection(remainingLaserDistance, reflectHitTemp));
             }
         }
 
@@ -257,13 +257,13 @@ namespace Scrpts.UI
         /// Reflects the last segment's direction about the hit normal and traces onward from the
         /// hit point; the recursion ends when a segment hits no mirror.
         /// </summary>
-        private System.Collections.IEnumerator UpdateLaserReflection(float remainingLaseDistance, RaycastHit2D hit)
+        private System.Collections.IEnumerator UpdateLaserReflection(float remainingLaserDistance, RaycastHit2D hit)
         {
             var lastLaserPoint = savedPoints[savedPoints.Count - 1];
             var previousPoint  = savedPoints[savedPoints.Count - 2];
             var direction      = Vector2.Reflect(lastLaserPoint - previousPoint, hit.normal);
             
-            OnUpdateLaser(lastLaserPoint, direction, remainingLaseDistance);
+            OnUpdateLaser(lastLaserPoint, direction, remainingLaserDistance);
 
             yield break;
         }
@@ -284,7 +284,7 @@ namespace Scrpts.UI
         /// </summary>
         private void RemovePoint(int index)
         {
-            var newEnumerable = new List<Vector2>();
+            var newPoints = new List<Vector2>();
 
             for (var i = 0; i < savedPoints.Count; i++)
             {
@@ -293,13 +293,13 @@ namespace Scrpts.UI
 
                 var point = lineRenderer.GetPosition(i);
 
-                newEnumerable.Add(point);
+                newPoints.Add(point);
             }
 
             RemoveAllPoints();
 
-            for (var i = 0; i < newEnumerable.Count; i++)
-                AddLaserPoint(newEnumerable[i]);
+            for (var i = 0; i < newPoints.Count; i++)
+                AddLaserPoint(newPoints[i]);
         }
 
         private void RemovePoint(Vector2 point)
@@ -367,14 +367,14 @@ namespace Scrpts.UI
 
         private void DropDownHandler()
         {
-            StartCoroutine(OnDropDownMirrorDelayed());
+            StartCoroutine(OnDropDownLaserDelayed());
         }
 
         /// <summary>
         /// Waits for the end of the frame and a physics step so colliders at the new position are
         /// in place before every laser re-traces.
         /// </summary>
-        private System.Collections.IEnumerator OnDropDownMirrorDelayed()
+        private System.Collections.IEnumerator OnDropDownLaserDelayed()
         {
             yield return new WaitForEndOfFrame();
             yield return new WaitForFixedUpdate();
@@ -415,8 +415,6 @@ namespace Scrpts.UI
         {
             if (!IsOnGrid && !IsOnInventory && !IsOnShop)
                 return;
-            
-            var cache = transform.parent.parent;
 
             var vecPos = LastPosition;
             

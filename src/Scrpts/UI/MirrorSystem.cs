@@ -68,9 +68,9 @@ namespace Scrpts.UI
 
         private void Update()
         {
-            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName) && tXName.ActuallyRowType == Type.GameGrid;
-            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName2) && tXName2.ActuallyRowType == Type.Backpack;
-            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName3) && tXName3.ActuallyRowType == Type.Shop;
+            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var gridPiece) && gridPiece.ActuallyRowType == Type.GameGrid;
+            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var inventoryPiece) && inventoryPiece.ActuallyRowType == Type.Backpack;
+            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var shopPiece) && shopPiece.ActuallyRowType == Type.Shop;
         }
 
         private void DropDownHandler()
@@ -145,9 +145,9 @@ namespace Scrpts.UI
             
             Debug.Log("On Hit Mirror");
             
-            var cache = transform.parent.parent;
+            var gridSector = transform.parent.parent;
             
-            var vecPos = new Vector2Int(cache.GetSiblingIndex(), cache.parent.GetSiblingIndex());
+            var vecPos = new Vector2Int(gridSector.GetSiblingIndex(), gridSector.parent.GetSiblingIndex());
             
             GameLevel.OnStartHitObject.Invoke(vecPos);
             
@@ -163,9 +163,9 @@ namespace Scrpts.UI
 
             Debug.Log("On Stop Hit Mirror");
             
-            var cache = transform.parent.parent;
+            var gridSector = transform.parent.parent;
             
-            var vecPos = new Vector2Int(cache.GetSiblingIndex(), cache.parent.GetSiblingIndex());
+            var vecPos = new Vector2Int(gridSector.GetSiblingIndex(), gridSector.parent.GetSiblingIndex());
             
             GameLevel.OnStopHitObject.Invoke(vecPos);
             

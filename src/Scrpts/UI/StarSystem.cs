@@ -67,17 +67,17 @@ namespace Scrpts.UI
 
         private void Update()
         {
-            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName) && tXName.ActuallyRowType == Type.GameGrid;
-            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName2) && tXName2.ActuallyRowType == Type.Backpack;
-            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var tXName3) && tXName3.ActuallyRowType == Type.Shop;
+            IsOnGrid = transform.parent.TryGetComponent<ObjectUIExtension>(out var gridPiece) && gridPiece.ActuallyRowType == Type.GameGrid;
+            IsOnInventory = transform.parent.TryGetComponent<ObjectUIExtension>(out var inventoryPiece) && inventoryPiece.ActuallyRowType == Type.Backpack;
+            IsOnShop = transform.parent.TryGetComponent<ObjectUIExtension>(out var shopPiece) && shopPiece.ActuallyRowType == Type.Shop;
         }
         
         private void DropDownHandler()
         {
-            StartCoroutine(OnDropDownMirrorDelayed());
+            StartCoroutine(OnDropDownStarDelayed());
         }
 
-        private System.Collections.IEnumerator OnDropDownMirrorDelayed()
+        private System.Collections.IEnumerator OnDropDownStarDelayed()
         {
             yield return new WaitForEndOfFrame();
             yield return new WaitForFixedUpdate();
@@ -120,10 +120,6 @@ namespace Scrpts.UI
             if (!IsOnGrid && !IsOnInventory && !IsOnShop)
                 return;
 
-            Transform cache;
-
-            ( cache = transform.parent.parent ).GetComponent<RectTransform>();
-            
             var vecPos = LastPosition;
 
             RemoveData?.Invoke(vecPos, IsOnGrid, IsOnInventory, IsOnShop);
@@ -138,9 +134,9 @@ namespace Scrpts.UI
             if(SceneManager.GetActiveScene().buildIndex != 1)
                 return;
             
-            var cache = transform.parent.parent;
+            var gridSector = transform.parent.parent;
             
-            var vecPos = new Vector2Int(cache.GetSiblingIndex(), cache.parent.GetSiblingIndex());
+            var vecPos = new Vector2Int(gridSector.GetSiblingIndex(), gridSector.parent.GetSiblingIndex());
             
             if (GameLevel.ColorState == color)
             {
@@ -156,9 +152,9 @@ namespace Scrpts.UI
             if(SceneManager.GetActiveScene().buildIndex != 1)
                 return;
                 
-            var cache = transform.parent.parent;
+            var gridSector = transform.parent.parent;
             
-            var vecPos = new Vector2Int(cache.GetSiblingIndex(), cache.parent.GetSiblingIndex());
+            var vecPos = new Vector2Int(gridSector.GetSiblingIndex(), gridSector.parent.GetSiblingIndex());
             
             // Must match the start-hit check so a hit in the level colour is released the same way
             // it was counted.
