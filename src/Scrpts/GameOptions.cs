@@ -113,7 +113,7 @@ namespace Scrpts
             yield return new WaitForEndOfFrame();
 
             // Shifts by 36 units per arrow step, e.g. right arrow moves +36 on x.
-            lastObjectSelected.transform.position += (Vector3)direction * 36;
+            lastObjectSelected.transform.position += (Vector3)direction * GameGridControler.CellSize;
             yield return new WaitForEndOfFrame();
 
             lastObjectSelected.OnDrag(null);
@@ -152,8 +152,6 @@ namespace Scrpts
         /// </summary>
         private double GetRotationByType()
         {
-            double value;
-
             switch (degreesType)
             {
                 case 0:
@@ -209,9 +207,7 @@ namespace Scrpts
                     break;
             }
 
-            value = 0;
-
-            return value;
+            return 0;
         }
 
         private void RotateObject(int value)
@@ -412,8 +408,8 @@ namespace Scrpts
         {
             List<double> ObjectLastRotations = GameLevel.GetObjectLastRotations(Position, IsOnGrid, IsOnInventory, IsOnShop);
 
-            double _13 = Mathf.Atan(0.5f) * Mathf.Rad2Deg / (isLowerDegrees ? 2 : 1);
-            double _9 = Mathf.Atan(1f / 3f) * Mathf.Rad2Deg / (isLowerDegrees ? 2 : 1);
+            double largerAngle = Mathf.Atan(0.5f) * Mathf.Rad2Deg / (isLowerDegrees ? 2 : 1);
+            double smallerAngle = Mathf.Atan(1f / 3f) * Mathf.Rad2Deg / (isLowerDegrees ? 2 : 1);
 
             if (ObjectLastRotations.Count <= 0)
             {
@@ -423,9 +419,9 @@ namespace Scrpts
             {
                 for (int i = ObjectLastRotations.Count - 1; i >= 0; i--)
                 {
-                    if ((Math.Abs(ObjectLastRotations[i] - _13) < 1e-1f) || (Math.Abs(ObjectLastRotations[i] - _9) < 1e-1f))
+                    if ((Math.Abs(ObjectLastRotations[i] - largerAngle) < 1e-1f) || (Math.Abs(ObjectLastRotations[i] - smallerAngle) < 1e-1f))
                     {
-                        bool isFirst = Math.Abs(ObjectLastRotations[i] - _13) < 1e-1f;
+                        bool isFirst = Math.Abs(ObjectLastRotations[i] - largerAngle) < 1e-1f;
 
                         if (i <= 0)
                         {
@@ -437,22 +433,22 @@ namespace Scrpts
                             {
                                 if (isFirst)
                                 {
-                                    if (Math.Abs(ObjectLastRotations[j] - _13) < 1e-1f)
+                                    if (Math.Abs(ObjectLastRotations[j] - largerAngle) < 1e-1f)
                                     {
                                         return false;
                                     }
-                                    else if (Math.Abs(ObjectLastRotations[j] - _9) < 1e-1f)
+                                    else if (Math.Abs(ObjectLastRotations[j] - smallerAngle) < 1e-1f)
                                     {
                                         return true;
                                     }
                                 }
                                 else
                                 {
-                                    if (Math.Abs(ObjectLastRotations[j] - _13) < 1e-1f)
+                                    if (Math.Abs(ObjectLastRotations[j] - largerAngle) < 1e-1f)
                                     {
                                         return false;
                                     }
-                                    else if (Math.Abs(ObjectLastRotations[j] - _9) < 1e-1f)
+                                    else if (Math.Abs(ObjectLastRotations[j] - smallerAngle) < 1e-1f)
                                     {
                                         return true;
                                     }
