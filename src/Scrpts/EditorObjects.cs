@@ -29,8 +29,8 @@ namespace Scrpts
 
             // Collects every descendant depth-first, so nested cells are searched for panels as
             // well as direct rows.
-            List<Transform> childes = GetChildObjects(gridControler.GridContainer.transform);
-            PanelUIExtension[] panels = GetAllPanels(childes);
+            List<Transform> children = GetChildObjects(gridControler.GridContainer.transform);
+            PanelUIExtension[] panels = GetAllPanels(children);
 
             for (int i = 0; i < ObjectsToSpawn.Length; i++)
             {
@@ -48,11 +48,11 @@ namespace Scrpts
             }
         }
 
-        private PanelUIExtension[] GetAllPanels(List<Transform> childs)
+        private PanelUIExtension[] GetAllPanels(List<Transform> children)
         {
             List<PanelUIExtension> list = new List<PanelUIExtension>();
 
-            foreach (Transform child in childs)
+            foreach (Transform child in children)
             {
                 if (child.TryGetComponent(out PanelUIExtension extension))
                 {

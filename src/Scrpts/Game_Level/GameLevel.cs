@@ -278,13 +278,13 @@ namespace Scrpts.Game_Level
                         // If no prefab matches the saved mirror type, the first mirror prefab is
                         // used.
                         case ObjectType.Mirror:
-                            MirrorData mirorData = cellData.MirrorObject;
-                            MirrorPrefab responderMirror = Prefabs.MirrorPrefabs.FirstOrDefault(mirror => mirror.MirrorType == mirorData.MirrorType);
+                            MirrorData mirrorData = cellData.MirrorObject;
+                            MirrorPrefab responderMirror = Prefabs.MirrorPrefabs.FirstOrDefault(mirror => mirror.MirrorType == mirrorData.MirrorType);
                             if(responderMirror == null) responderMirror = Prefabs.MirrorPrefabs[0];
                             ObjectUIExtension extensionMirror = Instantiate(responderMirror.Prefab,
-                                mirorData.WorldPosition,
-                                Quaternion.Euler(mirorData.Rotation), gridControler.GridContainer.GetChild(mirorData.Position.y).GetChild(mirorData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(extensionMirror, cellData.Editable, SelectedRowsType, mirorData.LastRotations, mirorData.PointsReward, mirorData.PointsPriceValue));
+                                mirrorData.WorldPosition,
+                                Quaternion.Euler(mirrorData.Rotation), gridControler.GridContainer.GetChild(mirrorData.Position.y).GetChild(mirrorData.Position.x)).GetComponent<ObjectUIExtension>();
+                            StartCoroutine(InitGridProperties(extensionMirror, cellData.Editable, SelectedRowsType, mirrorData.LastRotations, mirrorData.PointsReward, mirrorData.PointsPriceValue));
                             break;
                         // If no prefab matches the saved star type, the first star prefab is used.
                         case ObjectType.Star:
@@ -730,7 +730,7 @@ namespace Scrpts.Game_Level
         private void UpdateUnlockedLevels(int balance)
         {
             int GoldLowerLimit = GetPointsRequiredForTrophy.Invoke(TrophyType.Gold, 0);
-            int SliverLowerLimit = GetPointsRequiredForTrophy.Invoke(TrophyType.Silver, 0);
+            int SilverLowerLimit = GetPointsRequiredForTrophy.Invoke(TrophyType.Silver, 0);
             int BronzeLowerLimit = GetPointsRequiredForTrophy.Invoke(TrophyType.Bronze, 0);
 
             // Unlocking can be reversed: dropping below bronze removes the next level from the

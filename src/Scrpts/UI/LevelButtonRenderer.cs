@@ -18,7 +18,7 @@ namespace Scrpts.UI
 
         [HideInInspector] private readonly Color currentTextColor   = Color.white;
         [HideInInspector] private readonly Color completedTextColor = Color.green;
-        [HideInInspector] private readonly Color avaiableTextColor  = Color.yellow;
+        [HideInInspector] private readonly Color availableTextColor = Color.yellow;
         [HideInInspector] private readonly Color lockedTextColor    = Color.red;
 
         //----------------------------------------------------------------------|
@@ -62,8 +62,7 @@ namespace Scrpts.UI
             // Levels of 1000 or more show as "000".
             var formatLevel  = currentLevel < 1000 ? currentLevel.ToString() : "000";
 
-            var levelString = formatLevel;
-            buttonLevelTitleText.text = levelString ?? "";
+            buttonLevelTitleText.text = formatLevel;
         }
 
         public void ShowIndex()
@@ -109,7 +108,7 @@ namespace Scrpts.UI
 
             if (isMenuMap)
             {
-                buttonLevelTitleText.color = avaiableTextColor;
+                buttonLevelTitleText.color = availableTextColor;
                 return;
             }
 
@@ -121,7 +120,7 @@ namespace Scrpts.UI
 
             if (Player.Instance.Data.UnlockedLevels.Contains(indexID))
             {
-                buttonLevelTitleText.color = avaiableTextColor;
+                buttonLevelTitleText.color = availableTextColor;
                 return;
             }
         }
